@@ -8,7 +8,7 @@ using System.Net;
 
 public static class Utility
 {
-	 private static string _Message;
+	 [ThreadStatic] private static string _Message;
     public static string Message
     {
         get { return _Message; }
@@ -49,6 +49,7 @@ public static class Utility
             smtp.Credentials = new System.Net.NetworkCredential(SenderId, Password);
             smtp.Timeout = 20000;
             smtp.Send(mailMsg);
+            smtp.Dispose();
 
             // send feedback to admin
             if (fbFlag == true)
@@ -90,6 +91,7 @@ public static class Utility
                         }
                     }
                     smtp.Send(mailMsg);
+                    smtp.Dispose();
                     return true;
                 }
 

@@ -105,7 +105,7 @@ public static class Utility
 
         catch (Exception ex)
         {
-            Message = ex.Message.ToString();
+            Message = ex.Message;
             return false;
 
         }

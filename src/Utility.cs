@@ -113,15 +113,15 @@ public static class Utility
     }
 
 
-    public static void TXTClear(Control f)
+    public static void TXTClear(Control parent)
     {
-        foreach (Control h in f.Controls)
+        foreach (Control child in parent.Controls)
         {
-            if (h is TextBox)
+            if (child is TextBox)
             {
-                ((TextBox)h).Text = "";
+                ((TextBox)child).Text = "";
             }
-            TXTClear(h);
+            TXTClear(child);
         }
 
     }
